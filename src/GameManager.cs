@@ -268,7 +268,7 @@ public class GameManager : SingletonMono<GameManager>, IPointerEnterHandler
             // so the reset does not spawn one.
             if (score % 25 == 0 && score != 0)
             {
-                SpawnAItem(false, true, ColorType.Yellow);
+                SpawnAItem(true, false, ColorType.Yellow);
             }
             // Each point gained also spawns a white trigger item, keeping the board refilling as
             // tiles clear.
@@ -571,6 +571,7 @@ public class GameManager : SingletonMono<GameManager>, IPointerEnterHandler
             if (trans.childCount > 1)
                 Destroy(trans.GetChild(1).gameObject);
         }
+        lstAllCurrentItem = new List<GameObject>();
         foreach (Transform trans in overObj.transform)
         {
             // BlackBG stays active while the other over-screen children are hidden, then the whole
