@@ -87,8 +87,8 @@ public class GameTests
         Program game = Start(match, false);
         game.Command("play");
         ItemController[] whites = Items(game).Where(i => i.ItemColor == ColorType.White).ToArray();
-        ItemController lost = whites.Single(w => whites.Any(o => Vector(o, w).x == 210 && Vector(o, w).y == 0 || Vector(o, w).x == 0 && Vector(o, w).y == 210));
-        ItemController kept = whites.Single(o => Vector(o, lost).x + Vector(o, lost).y == 210);
+        ItemController lost = whites.Single(w => whites.Any(o => RightOrAbove(o, w)));
+        ItemController kept = whites.Single(o => RightOrAbove(o, lost));
         Engine.Run(Program.commandTime);
         Assert.False(lost);
         Assert.True(kept);
@@ -253,9 +253,11 @@ public class GameTests
         Assert.Single(items, i => i.ItemColor == ColorType.Yellow && i.GetComponent<BoxCollider2D>().enabled);
     }
 
-    static Vector3 Vector(ItemController to, ItemController from)
+    // True when item sits in the cell right of or above other.
+    static bool RightOrAbove(ItemController item, ItemController other)
     {
-        return new Vector3(to.transform.position.x - from.transform.position.x, to.transform.position.y - from.transform.position.y, 0);
+        float x = item.transform.position.x - other.transform.position.x, y = item.transform.position.y - other.transform.position.y;
+        return x == 210 && y == 0 || x == 0 && y == 210;
     }
 
     static Program Start(int seed, bool play = true)
