@@ -460,14 +460,21 @@ public class GameManager : SingletonMono<GameManager>, IPointerEnterHandler
         // Running label shown on the chosen cell; only reload resets it to 0.
         currentValue++;
         int rand = Random.Range(0, contain.childCount);
-        // 48 of the 49 cells filled ends the game, but this spawn still continues and takes the
-        // last free cell.
-        if (lstAllCurrentItem.Count >= 48)
+        // 48 of the 49 cells taken, placed blocks included, ends the game, but this spawn still
+        // continues and takes the last free cell; with none free it stops there.
+        int taken = 0;
+        foreach (Transform trans in contain)
+        {
+            if (trans.childCount > 1 || trans.GetComponent<IndexController>().State == State.Block)
+                taken++;
+        }
+        if (taken >= 48)
         {
             IsOver = true;
         }
-        // Retries until it finds a cell with only its label child and not marked Block; with no
-        // such cell this loop never ends.
+        if (taken == contain.childCount)
+            return;
+        // Retries until it finds a cell with only its label child and not marked Block.
         while (contain.GetChild(rand).childCount > 1 || contain.GetChild(rand).GetComponent<IndexController>().State == State.Block)
         {
             rand = Random.Range(0, contain.childCount);

@@ -109,9 +109,9 @@ public class ItemController : MonoBehaviour
     {
         if (col.gameObject.GetComponent<ItemController>().ItemColor == ItemColor)
         {
-            // Only the item further right or higher removes the other, so when both colliders fire
-            // just one item is cleared and one point scored.
-            if (transform.position.x > col.gameObject.transform.position.x || transform.position.y > col.gameObject.transform.position.y)
+            // Only the item further right, or higher in the same column, removes the other, so when
+            // both colliders fire just one item is cleared and one point scored.
+            if (transform.position.x > col.gameObject.transform.position.x || transform.position.x == col.gameObject.transform.position.x && transform.position.y > col.gameObject.transform.position.y)
             {
                 // The removed item's cell is freed and it leaves the live list before the score
                 // rises, since Score spawns new items that need free cells.

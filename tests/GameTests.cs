@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -98,10 +99,13 @@ public class GameTests
     }
 
     [Fact]
-    public void FullBoardEndsTheGameAndSavesTheBest()
+    public async Task FullBoardEndsTheGameAndSavesTheBest()
     {
         Program game = Start(match);
-        Fill(game);
+        PlaceBlock(game);
+        // The placed block counts as a taken cell, and a spawn on the full board adds nothing.
+        await Task.Run(() => { Fill(game); game.gm.SpawnAItem(); }).WaitAsync(System.TimeSpan.FromSeconds(10));
+        Assert.DoesNotContain(game.gm.contain.Cast<Transform>(), c => c.childCount == 1);
         string text = game.Print();
         Assert.Contains("score 1  best 1", text);
         Assert.Contains("[game over]", text);
@@ -194,8 +198,7 @@ public class GameTests
     {
         Program game = Start(calm);
         for (int i = 0; i < 2; i++)
-            foreach (string command in new[] { "block", "cell " + game.gm.contain.Cast<Transform>().First(c => c.childCount == 1).name.Replace('_', ' '), "ok" })
-                Do(game, command);
+            PlaceBlock(game);
         Assert.Contains("Get More", game.Print());
         Do(game, "block");
         Assert.Contains("Ad: rewarded video shown", output.ToString());
@@ -273,6 +276,12 @@ public class GameTests
     {
         game.Command(command);
         Engine.Run(Program.commandTime);
+    }
+
+    static void PlaceBlock(Program game)
+    {
+        foreach (string command in new[] { "block", "cell " + game.gm.contain.Cast<Transform>().First(c => c.childCount == 1).name.Replace('_', ' '), "ok" })
+            Do(game, command);
     }
 
     static string Board(Program game)
