@@ -150,7 +150,7 @@ public class GameManager : SingletonMono<GameManager>, IPointerEnterHandler
     void ShowAllItemOver()
     {
         overObj.SetActive(true);
-        foreach (Transform child in SingletonMono<GameManager>.Instance.overObj.transform)
+        foreach (Transform child in overObj.transform)
         {
             if (child.gameObject.name == "BtnContinue")
             {
@@ -378,7 +378,7 @@ public class GameManager : SingletonMono<GameManager>, IPointerEnterHandler
         canMove = false;
         queItem = new Queue<GameObject>();
         // A missing key reads as 0, so sound starts unmuted on first launch.
-        isMute = PlayerPrefs.GetInt(SOUND) == 1 ? true : false;
+        isMute = PlayerPrefs.GetInt(SOUND) == 1;
         btnSound.GetComponent<Button>().image.sprite = isMute ? sprSound : sprMute;
         btnSound.transform.GetChild(1).GetComponent<Image>().sprite = isMute ? sprSound : sprMute;
         xExist = new List<int>();
