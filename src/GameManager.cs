@@ -179,9 +179,9 @@ public class GameManager : SingletonMono<GameManager>, IPointerEnterHandler
         // gesture.
         for (int i = 0; i < 5; i++)
         {
-            foreach (GameObject temp in lstAllCurrentItem)
+            foreach (GameObject item in lstAllCurrentItem)
             {
-                temp.GetComponent<MoveController>().Move(dir);
+                item.GetComponent<MoveController>().Move(dir);
             }
         }
         SingletonMono<SoundManager>.Instance.PlayOneShot(SoundType.Move, 1f); 
@@ -635,28 +635,28 @@ public class GameManager : SingletonMono<GameManager>, IPointerEnterHandler
             yPos = 630;
             xPos = xPos + itemWidth;
         }
-        foreach (GameObject a in arrIndex)
+        foreach (GameObject cell in arrIndex)
         {
-            int indexColumn = int.Parse(a.name.Split('_')[0]);
-            int indexRow = int.Parse(a.name.Split('_')[1]);
+            int indexColumn = int.Parse(cell.name.Split('_')[0]);
+            int indexRow = int.Parse(cell.name.Split('_')[1]);
             // Neighbours are always added in the order left, up, right, down, with null at a board
             // edge, so a fixed index selects a direction.
             if (indexColumn - 1 > -1)
-                a.GetComponent<IndexController>().lstNeighbor.Add(arrIndex[indexColumn - 1, indexRow]);
+                cell.GetComponent<IndexController>().lstNeighbor.Add(arrIndex[indexColumn - 1, indexRow]);
             else
-                a.GetComponent<IndexController>().lstNeighbor.Add(null);
+                cell.GetComponent<IndexController>().lstNeighbor.Add(null);
             if (indexRow - 1 > -1)
-                a.GetComponent<IndexController>().lstNeighbor.Add(arrIndex[indexColumn, indexRow - 1]);
+                cell.GetComponent<IndexController>().lstNeighbor.Add(arrIndex[indexColumn, indexRow - 1]);
             else
-                a.GetComponent<IndexController>().lstNeighbor.Add(null);
+                cell.GetComponent<IndexController>().lstNeighbor.Add(null);
             if (indexColumn + 1 < column)
-                a.GetComponent<IndexController>().lstNeighbor.Add(arrIndex[indexColumn + 1, indexRow]);
+                cell.GetComponent<IndexController>().lstNeighbor.Add(arrIndex[indexColumn + 1, indexRow]);
             else
-                a.GetComponent<IndexController>().lstNeighbor.Add(null);
+                cell.GetComponent<IndexController>().lstNeighbor.Add(null);
             if (indexRow + 1 < row)
-                a.GetComponent<IndexController>().lstNeighbor.Add(arrIndex[indexColumn, indexRow + 1]);
+                cell.GetComponent<IndexController>().lstNeighbor.Add(arrIndex[indexColumn, indexRow + 1]);
             else
-                a.GetComponent<IndexController>().lstNeighbor.Add(null);
+                cell.GetComponent<IndexController>().lstNeighbor.Add(null);
         }
     }
 
